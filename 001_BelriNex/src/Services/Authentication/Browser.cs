@@ -1,0 +1,49 @@
+using System.Threading;
+using System.Threading.Tasks;
+using IdentityModel.OidcClient.Browser;
+using Xamarin.Essentials;
+
+namespace BelriNex.Services.Authentication
+{
+    /// <summary>
+    /// Bridges OidcClient's browser abstraction to WebAuthenticator from Xamarin.Essentials.
+    /// </summary>
+    public class Browser : IBrowser
+    {
+        public async Task<BrowserResult> InvokeAsync(BrowserOptions options, CancellationToken cancellationToken = default(CancellationToken))
+        {
+            // The cancellation token is not passed on, so cancelling has no effect on the
+            // authenticator flow.
+            var result = await WebAuthenticator.AuthenticateAsync(new System.Uri(options.StartUrl), new System.Uri(options.EndUrl));
+
+            return new BrowserResult
+            {
+                Response = ParseAuthenticatorResult(result, options.EndUrl)
+            };
+        }
+
+        /// <summary>
+        /// Parse properties from authenticator so that they can be passed to <see cref="BrowserResult">BrowserResult</see>.<see cref="BrowserResult.Response">Response</see>
+        /// </summary>
+        /// <param name="result"><see cref="WebAuthenticatorResult">WebAuthenticatorResult</see>  from <see cref="WebAuthenticator">WebAuthenticator</see> from Xamarin.Essentials</param>
+        /// <param name="redirectUri">Redirect URI where the flow will land</param>
+        /// <returns>URL as String</returns>
+        /// <remarks>
+        /// The window will be closed when a specified redirect URL is reached.
+        /// Therefor, the URI (CallbackScheme) has to be registered inside the iOS and Android platform projects
+        /// </remarks>
+        private string ParseAuthenticatorResult(WebAuthenticatorResult result, string redirectUri)
+        {
+            // The indexer throws if a key is absent; the null-conditional only covers a null
+            // result.
+            var _code = result?.Properties["code"];
+            var _scope = result?.Properties["scope"];
+            var _state = result?.Properties["state"];
+            var session_state = result?.Properties["session_state"];
+
+            // Rebuilds a redirect URL with the values in the fragment so OidcClient can parse the
+            // response as if from a browser.
+            return $"{redirectUri}#code={_code}&scope={_scope}&state={_state}&session_state={session_state}";
+        }
+    }
+}
