@@ -98,14 +98,14 @@ namespace BelriNex
             {
                 var options = new OidcClientOptions
                 {
-                    Authority = "https://login.example",
+                    Authority = Constants.ApiConstants.AuthorityUrl,
                     ClientId = "YOUR_CLIENT_ID",
-                    RedirectUri = "com.example.app:/oauthredirect",
+                    RedirectUri = "de.dallalix.belrinex:/oauthredirect",
                     Scope = "openid profile appapi institution offline_access",
                     Browser =  DependencyInjection
                                 .Container
                                 .Resolve<IBrowser>(),
-                    PostLogoutRedirectUri = "com.example.app:/oauthredirect",
+                    PostLogoutRedirectUri = "de.dallalix.belrinex:/oauthredirect",
                     ResponseMode = OidcClientOptions.AuthorizeResponseMode.Redirect,
                 };
                 return new OidcClient(options);

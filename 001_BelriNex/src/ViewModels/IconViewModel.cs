@@ -5,6 +5,7 @@ namespace BelriNex.ViewModels
     public partial class IconViewModel : BaseViewModel
     {
         private string _icon;
+        private Color _iconColor, _frameColor;
         public string Icon
         {
             get => _icon;

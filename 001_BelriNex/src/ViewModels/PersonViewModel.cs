@@ -29,8 +29,11 @@ namespace BelriNex.ViewModels
                 if (_address == value) return;
                 _address = value;
                 OnPropertyChanged("Address");
+                OnPropertyChanged("AddressIsVisible");
             }
         }
+
+        public bool AddressIsVisible => Address != null && !Address.IsEmpty;
 
         private string _phoneNumber;
 

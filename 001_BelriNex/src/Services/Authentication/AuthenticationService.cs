@@ -4,7 +4,6 @@ using AutoMapper;
 using IdentityModel.OidcClient;
 using Microsoft.Extensions.Logging;
 using BelriNex.Exceptions;
-using BelriNex.Helpers;
 using BelriNex.Models.Authentication;
 using BelriNex.Services.Connectivity;
 using BelriNex.Services.Events;

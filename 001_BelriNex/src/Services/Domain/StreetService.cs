@@ -1,7 +1,6 @@
 using System;
 using BelriNex.Exceptions;
 using BelriNex.Models.Networking;
-using BelriNex.Resources;
 using BelriNex.Services.Connectivity;
 using BelriNex.Services.Networking;
 using System.Threading.Tasks;

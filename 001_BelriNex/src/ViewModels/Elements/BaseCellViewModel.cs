@@ -94,5 +94,6 @@ namespace BelriNex.ViewModels.Elements
         private IconViewModel _icon;
         private string _title;
         private bool _isSeparatorVisible;
+        private Color _titleColor, _separatorColor, _buttonColor;
     }
 }

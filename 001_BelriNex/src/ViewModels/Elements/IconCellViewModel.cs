@@ -41,5 +41,6 @@ namespace BelriNex.ViewModels.Elements
         }
 
         private IEnumerable<string> _chips;
+        private Color _chipTextColor;
     }
 }

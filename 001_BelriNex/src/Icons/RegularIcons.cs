@@ -1,0 +1,10 @@
+namespace BelriNex
+{
+    /// <summary>
+    /// Glyphs of the Font Awesome regular style.
+    /// </summary>
+    public static class RegularIcons
+    {
+        public const string ShoppingCart = "\uf07a";
+    }
+}

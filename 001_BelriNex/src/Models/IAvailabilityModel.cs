@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace BelriNex.Models
+{
+    public interface IAvailabilityModel
+    {
+        IEnumerable<string> Availabilities { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BelriNex.Models
+{
+    public interface ICampaignRelatedModel
+    {
+        string CampaignId { get; set; }
+    }
+}

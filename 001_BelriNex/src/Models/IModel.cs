@@ -1,0 +1,7 @@
+namespace BelriNex.Models
+{
+    public interface IModel
+    {
+        string Id { get; set; }
+    }
+}
