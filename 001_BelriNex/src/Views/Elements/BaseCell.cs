@@ -2,6 +2,7 @@ using System;
 using BelriNex.Attributes;
 using BelriNex.ViewModels.Elements;
 using Xamarin.Forms;
+using NavigationEventArgs = BelriNex.Attributes.NavigationEventArgs;
 
 namespace BelriNex.Views.Elements
 {

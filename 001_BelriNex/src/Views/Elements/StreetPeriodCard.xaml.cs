@@ -1,9 +1,9 @@
 using System;
 using BelriNex.Attributes;
 using BelriNex.ViewModels;
-using BelriNex.Views.Pages.Main;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using NavigationEventArgs = BelriNex.Attributes.NavigationEventArgs;
 
 
 namespace BelriNex.Views.Elements

@@ -10,6 +10,7 @@ using BelriNex.Utils;
 using BelriNex.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using NavigationEventArgs = BelriNex.Attributes.NavigationEventArgs;
 
 namespace BelriNex.Views.Pages
 {

@@ -1,7 +1,14 @@
 using System;
 using Autofac;
+using AutoMapper;
+using BelriNex.Models;
 using BelriNex.Resx;
 using BelriNex.Services;
+using BelriNex.Services.Communication;
+using BelriNex.Services.Connectivity;
+using BelriNex.Services.Events;
+using BelriNex.Services.Notifications;
+using BelriNex.Utils;
 using BelriNex.ViewModels;
 using BelriNex.Views.Elements;
 using Xamarin.Forms;
@@ -18,9 +25,42 @@ namespace BelriNex.Views.Pages
         private AddressContainer CampaignCentreContainer;
         private MapContainer MapContainer;
 
-        public InfoPage()
+        private static IMapper _mapper;
+        private static IAppModelProvider _appModelProvider;
+        private static IEventService _eventService;
+        private static IConnectivity _connectivity;
+        private static ICommunicationService _communication;
+
+        public InfoPage(AppModel model)
         {
+            _mapper = DependencyInjection.Container.Resolve<IMapper>();
+            _appModelProvider = DependencyInjection.Container.Resolve<IAppModelProvider>();
+            _eventService = DependencyInjection.Container.Resolve<IEventService>();
+            _connectivity = DependencyInjection.Container.Resolve<IConnectivity>();
+            _communication = DependencyInjection.Container.Resolve<ICommunicationService>();
             InitializeComponent();
+            _appModelProvider.Register(this);
+            NotifyAppModelChanged(model);
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            _eventService.Register(this);
+        }
+
+        protected override void OnDisappearing()
+        {
+            _eventService.UnRegister(this);
+            base.OnDisappearing();
+        }
+
+        public void EventTriggered(IEvent e)
+        {
+            if (e.GetType() == typeof(DisplaySnackbarEvent))
+            {
+                Snackbar.Open(((DisplaySnackbarEvent)e).DisplayMessage, string.Empty, 4000);
+            }
         }
 
         private void InitializeComponent()
@@ -165,7 +205,9 @@ namespace BelriNex.Views.Pages
         {
             // Throws if the key is missing from the application resources or the value is not of
             // type T.
-            return (T) Application.Current.Resources[key];
+            // OnPlatform values are unwrapped through their implicit conversion.
+            object value = Application.Current.Resources[key];
+            return value is OnPlatform<T> onPlatform ? (T) onPlatform : (T) value;
         }
 
         private static Label CreateSubtitleLabel(string text)
@@ -215,16 +257,16 @@ namespace BelriNex.Views.Pages
         private async void MessageButton_OnClicked(object sender, EventArgs e)
         {
             InfoViewModel viewModel = (InfoViewModel) BindingContext;
-            await viewModel.OpenSmsAsync();
+            await _communication.Message(viewModel.ContactPerson.PhoneNumber);
         }
 
         private async void CallButton_OnClicked(object sender, EventArgs e)
         {
             InfoViewModel viewModel = (InfoViewModel) BindingContext;
-            await viewModel.OpenPhoneDialerAsync();
+            await _communication.Call(viewModel.ContactPerson.PhoneNumber);
         }
 
-        private async void ShowMapButton_OnClicked(object sender, EventArgs e)
+        private void ShowMapButton_OnClicked(object sender, EventArgs e)
         {
             InfoViewModel viewModel = (InfoViewModel) BindingContext;
             // Assumes the map container always holds a Map; any other content makes this cast
@@ -235,30 +277,39 @@ namespace BelriNex.Views.Pages
             // show draws again.
             if (!viewModel.MapVisible)
             {
-                await viewModel.DrawMapAsync(map);
-                // Setting IsVisible locally replaces the "MapVisible" binding on this property, so
-                // later changes to MapVisible no longer show or hide the container.
-                MapContainer.SetValue(IsVisibleProperty, true);
+                MapContainer.Geocoordinate = viewModel.CampaignCentreLocation;
+                viewModel.MapVisible = true;
             }
             else
             {
-                MapContainer.SetValue(IsVisibleProperty, false);
+                viewModel.MapVisible = false;
             }
         }
 
-        public void Update(Type type, RefreshFlags flags)
+        public void NotifyAppModelChanged(AppModel appModel)
         {
+            InfoViewModel viewModel = _mapper.Map<AppModel, InfoViewModel>(appModel);
+            BindingContext = viewModel;
+            // The containers keep the view models their XAML sets, so they get theirs here.
+            ContactPersonContainer.BindingContext = viewModel?.ContactPerson;
+            CampaignCentreContainer.BindingContext = viewModel?.CampaignCentre;
             // While offline, nothing changes, so any snackbar message stays until an update
             // arrives with a connection.
-            if (!InternetConnectionHelper.IsConnected) return;
+            if (_connectivity.NetworkAccess != Xamarin.Essentials.NetworkAccess.Internet &&
+                _connectivity.NetworkAccess != Xamarin.Essentials.NetworkAccess.ConstrainedInternet) return;
             Snackbar.Text = null;
+        }
+
+        public void NotifyGroupChanged(string groupId)
+        {
+            // The info page shows nothing group related.
         }
 
         public void Dispose()
         {
             // Detaches from both services; the page does not attach itself here.
-            IocContainer.Current.Resolve<AppModelUpdateService>().DetachObserver(this);
-            IocContainer.Current.Resolve<EventService>().DetachObserver(this);
+            _appModelProvider.UnRegister(this);
+            _eventService.UnRegister(this);
         }
     }
 }

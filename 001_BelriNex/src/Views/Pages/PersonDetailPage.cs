@@ -24,6 +24,15 @@ namespace BelriNex.Views.Pages
 
         private readonly TModel _person;
 
+        /// <summary>
+        /// The page's binding context, typed as its view model.
+        /// </summary>
+        public new TViewModel BindingContext
+        {
+            get => (TViewModel) base.BindingContext;
+            set => base.BindingContext = value;
+        }
+
         public PersonDetailPage(TModel person)
         {
             _mapper = DependencyInjection.Container.Resolve<IMapper>();

@@ -18,6 +18,7 @@ using BelriNex.ViewModels;
 using BelriNex.ViewModels.Elements;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using NavigationEventArgs = BelriNex.Attributes.NavigationEventArgs;
 
 namespace BelriNex.Views.Pages
 {

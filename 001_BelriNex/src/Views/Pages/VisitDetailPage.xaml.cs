@@ -82,6 +82,7 @@ namespace BelriNex.Views.Pages
             // model held, such as map visibility, come back as the mapping produces them from
             // _visit.
             BindingContext = _mapper.Map<VisitModel, VisitDetailViewModel>(_visit);
+            MapContainer.Geocoordinate = ((VisitDetailViewModel)BindingContext).Geocoordinate;
         }
 
         private void ShowMapButton_OnClicked(Object sender, EventArgs e)
