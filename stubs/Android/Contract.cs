@@ -43,7 +43,7 @@ namespace Android.Content
 
     public partial class Context
     {
-        public virtual void StartActivity(Intent intent) => throw new NotImplementedException();
+        public virtual void StartActivity(Intent intent) => Start(intent);
         public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => new SharedPreferences(name);
     }
 
