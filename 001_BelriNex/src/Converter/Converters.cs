@@ -32,8 +32,8 @@ namespace BelriNex.Converter
     }
 
     /// <summary>
-    /// False for null, empty or whitespace strings, for default values such as enum 0 or the
-    /// position (0,0), and for view models whose IsEmpty property is true; true otherwise.
+    /// False for null, empty or whitespace strings, for default values such as the position
+    /// (0,0) (an enum value always counts), and for view models whose IsEmpty property is true; true otherwise.
     /// </summary>
     public class IsNotEmptyConverter : IValueConverter
     {
@@ -42,7 +42,7 @@ namespace BelriNex.Converter
             if (value is string text)
                 return !string.IsNullOrWhiteSpace(text);
 
-            return value != null && !(value.GetType().IsValueType && value.Equals(Activator.CreateInstance(value.GetType())))
+            return value != null && !(value.GetType().IsValueType && !value.GetType().IsEnum && value.Equals(Activator.CreateInstance(value.GetType())))
                 && !(value.GetType().GetProperty("IsEmpty")?.GetValue(value) is true);
         }
 
