@@ -6,8 +6,8 @@ using Acr.UserDialogs;
 namespace BelriNex.Services.Dialogs
 {
     /// <summary>
-    /// Every member throws NotImplementedException, so code paths that show any dialog fail when
-    /// this type is used.
+    /// Every member but the loading mask throws NotImplementedException, so code paths that show
+    /// any other dialog fail when this type is used.
     /// </summary>
     public class MockUserDialogs : IUserDialogs
     {
@@ -123,8 +123,7 @@ namespace BelriNex.Services.Dialogs
         }
 
         /// <summary>
-        /// Progress and loading dialogs throw too, so callers that show a spinner around work will
-        /// fail.
+        /// Progress dialogs throw too; the loading mask shows nothing, so the work it surrounds runs.
         /// </summary>
         public IProgressDialog Progress(ProgressDialogConfig config)
         {
@@ -143,12 +142,10 @@ namespace BelriNex.Services.Dialogs
 
         public void ShowLoading(string title = null, MaskType? maskType = null)
         {
-            throw new NotImplementedException();
         }
 
         public void HideLoading()
         {
-            throw new NotImplementedException();
         }
 
         /// <summary>
