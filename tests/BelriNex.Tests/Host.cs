@@ -43,6 +43,7 @@ namespace BelriNex.Tests
         public static readonly Recorder Out = new Recorder(), Err = new Recorder();
         public static readonly ServerSettings Settings = new ServerSettings { Url = "http://127.0.0.1:0" };
         public static readonly string Base;
+        public static Microsoft.AspNetCore.Builder.WebApplication ServerApp;
         /// <summary>The screens of the first start: after start, after accepting the consent dialog, after signing in.</summary>
         public static readonly string[] FirstStart;
         private static readonly HttpClient Http = new HttpClient();
@@ -54,7 +55,7 @@ namespace BelriNex.Tests
             Console.SetOut(Out);
             Console.SetError(Err);
             Environment.SetEnvironmentVariable("ESSENTIALS_STORAGE_DIR", Storage);
-            Base = StandInServer.Start(Settings).Urls.First();
+            Base = (ServerApp = StandInServer.Start(Settings)).Urls.First();
             Environment.SetEnvironmentVariable("BELRINEX_API_URL", Base + "/");
             Environment.SetEnvironmentVariable("BELRINEX_AUTHORITY_URL", Base);
             AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(Storage, true);

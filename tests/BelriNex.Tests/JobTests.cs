@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using Android.App;
 using BelriNex.Droid;
 using BelriNex.Droid.Services;
+using BelriNex.Server;
 using BelriNex.Services.Communication;
 using BelriNex.Services.Logging;
 using BelriNex.Services.Networking;
@@ -87,7 +88,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job04_SignIn()
+        public async Task Job04_SignIn()
         {
             Logout();
             Assert.Equal("LoginPage:\n[Anmelden]", Screen);
@@ -95,6 +96,19 @@ namespace BelriNex.Tests
             Tap("LoginButton");
             Assert.Equal("LoginPage:\nDu wurdest abgemeldet, da keine Internetverbindung besteht.\n[Anmelden]", Screen);
             Offline(false);
+            // The sign-in service cannot be reached: an error, and the page stays for another try.
+            await ServerApp.StopAsync();
+            try
+            {
+                Tap("LoginButton");
+                Assert.Equal("[Alert] Fehler: Die Anmeldung ist fehlgeschlagen.", Alert);
+                Assert.StartsWith("LoginPage:", Screen);
+            }
+            finally
+            {
+                Settings.Url = Base;
+                ServerApp = StandInServer.Start(Settings);
+            }
             var mark = Out.Mark;
             SignIn();
             Assert.Contains("starting WebAuthenticationCallbackActivity for Intent { act=android.intent.action.VIEW dat=de.dallalix.belrinex:/oauthredirect?code=", Out.Since(mark));

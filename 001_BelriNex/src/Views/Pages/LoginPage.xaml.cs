@@ -6,6 +6,7 @@ using BelriNex.Resx;
 using BelriNex.Services;
 using BelriNex.Services.Authentication;
 using BelriNex.Services.Events;
+using BelriNex.Services.Networking;
 using BelriNex.Services.Notifications;
 using BelriNex.Utils;
 using Xamarin.Forms;
@@ -22,6 +23,7 @@ namespace BelriNex.Views.Pages
     {
         private static IAuthenticationService _authService;
         private static IEventService _eventService;
+        private static IErrorHandler _errorHandler;
         private readonly ResourceManager _rm = new ResourceManager(typeof(AppResources));
         private readonly MainPage _mainPageReference;
 
@@ -29,6 +31,7 @@ namespace BelriNex.Views.Pages
         {
             _authService = DependencyInjection.Container.Resolve<IAuthenticationService>();
             _eventService = DependencyInjection.Container.Resolve<IEventService>();
+            _errorHandler = DependencyInjection.Container.Resolve<IErrorHandler>();
             _mainPageReference = mainPageReference;
 
             InitializeComponent();
@@ -61,7 +64,9 @@ namespace BelriNex.Views.Pages
 
         private async void LoginButton_OnClicked(object sender, EventArgs e)
         {
-            // Errors are shown with the texts MainPage uses when a sign-in ends without a user.
+            // Warnings are shown with the texts MainPage uses when a sign-in ends without a user;
+            // any other failure (e.g. the sign-in service cannot be reached) is an error alert and
+            // the page stays open for another try.
             try
             {
                 await _authService.Authenticate(_mainPageReference);
@@ -73,6 +78,10 @@ namespace BelriNex.Views.Pages
             catch (AuthenticationFailureException)
             {
                 ShowMessage(_rm.GetString("WarningLogoutStart") + _rm.GetString("WarningLogoutReasonCanceled"));
+            }
+            catch (Exception ex)
+            {
+                await _errorHandler.HandleException(ex, _rm.GetString("ErrorLoginUnspecific"));
             }
         }
 
