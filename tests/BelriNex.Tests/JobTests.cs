@@ -503,6 +503,10 @@ namespace BelriNex.Tests
             FormsHost.WaitIdle();
             Assert.Equal(new[] { "[Alert] Fehler: Etwas ist schiefgegangen.", "[Alert] Hinweis: Bitte beachten." }, Dialogs.Shown.TakeLast(2));
             Assert.Equal("Kurz gesagt.", Snackbar);
+            Tab(0);
+            FormsHost.Run(() => events.NotifyObserversDisplaySnackbarMessage("Auch auf der Übersicht."));
+            FormsHost.WaitIdle();
+            Assert.Equal("Auch auf der Übersicht.", Snackbar);
         }
 
         [Fact]

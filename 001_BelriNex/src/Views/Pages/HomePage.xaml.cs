@@ -61,7 +61,11 @@ namespace BelriNex.Views.Pages
 
         public void EventTriggered(IEvent e)
         {
-            if (e.GetType() == typeof(ReloadDataFinishedEvent))
+            if (e.GetType() == typeof(DisplaySnackbarEvent))
+            {
+                Snackbar.Open(((DisplaySnackbarEvent) e).DisplayMessage, string.Empty, 4000);
+            }
+            else if (e.GetType() == typeof(ReloadDataFinishedEvent))
             {
                 IsRefreshing = false;
             }
