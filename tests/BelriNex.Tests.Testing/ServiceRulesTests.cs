@@ -114,7 +114,10 @@ namespace BelriNex.Tests.Testing
                 await auth.SignOut(this);
             Assert.Null(await Storage.Get<User>(UserKey));
             await auth.Authenticate(this);
-            // The end-session redirect has no code, so the browser's parsing throws KeyNotFoundException.
+            // The end-session redirect has no code, scope or session state; the browser hands it on all the same.
+            var ended = await new Services.Authentication.Browser().InvokeAsync(new IdentityModel.OidcClient.Browser.BrowserOptions(
+                Constants.ApiConstants.AuthorityUrl + "/connect/endsession?post_logout_redirect_uri=de.dallalix.belrinex:/oauthredirect&state=s", "de.dallalix.belrinex:/oauthredirect"));
+            Assert.Equal("de.dallalix.belrinex:/oauthredirect#code=&scope=&state=s&session_state=", ended.Response);
             await auth.SignOut(this);
             Assert.Null(await Storage.Get<User>(UserKey));
             Assert.Null(await auth.GetAccessToken(this));
@@ -242,6 +245,25 @@ namespace BelriNex.Tests.Testing
             Assert.False(Listening);
             Assert.Equal(0, await Storage.Get<long>(EndTimeKey));
             Assert.Equal(new[] { "tracking True", "tracking False" }, _events.Log);
+        }
+
+        [Fact]
+        public async Task Geolocation_ForwardsPositionsToAListenerOfThemAlone()
+        {
+            // The first line cannot be read, so the plugin raises PositionError, which nobody listens to here.
+            using var positions = Positions("x\n51.8352 7.9411\n");
+            var geolocation = new Geolocation();
+            var reported = new TaskCompletionSource<double>();
+            geolocation.PositionChanged += (s, e) => reported.TrySetResult(e.Position.Latitude);
+            await geolocation.StartListeningAsync(TimeSpan.FromSeconds(300), 50);
+            try
+            {
+                Assert.Equal(51.8352, await reported.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+            }
+            finally
+            {
+                await geolocation.StopListeningAsync();
+            }
         }
 
         [Fact]

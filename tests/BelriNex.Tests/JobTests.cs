@@ -290,6 +290,11 @@ namespace BelriNex.Tests
             Save(true);
             Assert.Equal("[Alert] Fehler: Der Besuch wurde bereits gespeichert.", Alert);
             Assert.Equal(2, State("V6"));
+
+            // A page opened with no visit saves nothing, and leaves no loading mask.
+            FormsHost.Run(() => FormsHost.VisiblePage.Navigation.PushAsync(new VisitDetailPage(null, "G1"), false));
+            Tap("TitleViewButton");
+            Assert.False(Dialogs.IsLoading);
         }
 
         [Fact]
@@ -450,7 +455,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job20_NotAuthorized()
+        public async Task Job20_NotAuthorized()
         {
             Logout();
             Settings.User = "guest";
@@ -463,6 +468,23 @@ namespace BelriNex.Tests
             Tap("LogoutButton");
             Assert.Equal("LoginPage:\n[Anmelden]", Screen);
             Assert.Null(Stored("user_storage"));
+
+            // Retrying while the server cannot be reached: the load error alone, no push registration after it.
+            SignIn();
+            await ServerApp.StopAsync();
+            var shown = Dialogs.Shown.Count;
+            try
+            {
+                Tap("RefreshButton");
+                Assert.Equal(new[] { "[Alert] Fehler: Die Daten konnten nicht geladen werden." }, Dialogs.Shown.Skip(shown).Where(l => l.StartsWith("[Alert]")));
+                Assert.Single(Dialogs.Shown.Skip(shown), "[Loading] hidden");
+            }
+            finally
+            {
+                Settings.Url = Base;
+                ServerApp = StandInServer.Start(Settings);
+            }
+            Logout();
         }
 
         [Fact]

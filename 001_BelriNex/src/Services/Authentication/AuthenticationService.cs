@@ -181,7 +181,6 @@ namespace BelriNex.Services.Authentication
             catch (System.Collections.Generic.KeyNotFoundException)
             {
                 // Logout from IdentityServer failed
-                // Will probably happen, because the navigation is cancelled by _client.LogoutAsync
                 // Nevertheless, clear state, user is not authnenticated anymore
             }
             catch (Exception)

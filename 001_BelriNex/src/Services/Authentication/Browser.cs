@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using IdentityModel.OidcClient.Browser;
@@ -34,12 +35,13 @@ namespace BelriNex.Services.Authentication
         /// </remarks>
         private string ParseAuthenticatorResult(WebAuthenticatorResult result, string redirectUri)
         {
-            // The indexer throws if a key is absent; the null-conditional only covers a null
-            // result.
-            var _code = result?.Properties["code"];
-            var _scope = result?.Properties["scope"];
-            var _state = result?.Properties["state"];
-            var session_state = result?.Properties["session_state"];
+            // An absent key (an error response, or the end-session callback) reads as empty, so
+            // OidcClient reports the missing code as an error result.
+            var properties = result?.Properties ?? new Dictionary<string, string>();
+            properties.TryGetValue("code", out var _code);
+            properties.TryGetValue("scope", out var _scope);
+            properties.TryGetValue("state", out var _state);
+            properties.TryGetValue("session_state", out var session_state);
 
             // Rebuilds a redirect URL with the values in the fragment so OidcClient can parse the
             // response as if from a browser.

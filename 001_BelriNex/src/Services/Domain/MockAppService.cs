@@ -650,8 +650,8 @@ namespace BelriNex.Services.Domain
         /// <inheritdoc />
         public async Task<AppModel> Get(bool dismissCache)
         {
-            // The same instance is always returned and the dismissCache flag is ignored, so
-            // callers mutate the shared sample.
+            // The same instance is returned until DismissAppModel and the dismissCache flag is
+            // ignored, so callers mutate the shared sample.
             return await Task.FromResult(_appModel);
         }
 
@@ -675,8 +675,8 @@ namespace BelriNex.Services.Domain
         /// <inheritdoc />
         public async Task DismissAppModel()
         {
-            // After this, Get returns null and SetCurrentGroup throws, since no sample is rebuilt.
-            _appModel = null;
+            // A fresh sample, with G1 selected, replaces the model, as at start.
+            _appModel = new MockAppService()._appModel;
             await Task.Run(() => { });
         }
     }

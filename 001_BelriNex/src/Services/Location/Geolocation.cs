@@ -34,8 +34,9 @@ namespace BelriNex.Services.Location
         /// <inheritdoc/>
         public Task<bool> StartListeningAsync(TimeSpan minimumTime, double minimumDistance, bool includeHeading = false, ListenerSettings listenerSettings = null)
         {
-            // Subscribes on each start; starting twice without stopping delivers every event
-            // twice.
+            // Unsubscribes first, so a second start without a stop still delivers each event once.
+            _geolocator.PositionChanged -= OnGeolocatorPositionChanged;
+            _geolocator.PositionError -= OnGeolocatorPositionError;
             _geolocator.PositionChanged += OnGeolocatorPositionChanged;
             _geolocator.PositionError += OnGeolocatorPositionError;
 
@@ -53,13 +54,12 @@ namespace BelriNex.Services.Location
 
         private void OnGeolocatorPositionChanged(object sender, PositionEventArgs args)
         {
-            // Throws if nobody has subscribed, because the event is invoked without a null check.
-            PositionChanged(sender, args);
+            PositionChanged?.Invoke(sender, args);
         }
 
         private void OnGeolocatorPositionError(object sender, PositionErrorEventArgs args)
         {
-            PositionError(sender, args);
+            PositionError?.Invoke(sender, args);
         }
     }
 }

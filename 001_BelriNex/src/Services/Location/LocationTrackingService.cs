@@ -147,6 +147,9 @@ namespace BelriNex.Services.Location
             }
 
             _appLogger.WriteLog("Besitze immer Rechte zur Standortermittlung.");
+            // Unsubscribes first, so a start that failed or is repeated never adds the handlers twice.
+            _geolocation.PositionChanged -= GeolocatorOnPositionChanged;
+            _geolocation.PositionError -= GeolocatorOnPositionError;
             _geolocation.PositionChanged += GeolocatorOnPositionChanged;
             _geolocation.PositionError += GeolocatorOnPositionError;
 

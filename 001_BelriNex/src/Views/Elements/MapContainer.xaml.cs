@@ -143,24 +143,26 @@ namespace BelriNex.Views.Elements
             Map.MoveToRegion(span);
         }
         
-        private void PinOnInfoWindowClicked(object sender, PinClickedEventArgs e)
+        private async void PinOnInfoWindowClicked(object sender, PinClickedEventArgs e)
         {
             var pin = (Pin) sender;
             var position = pin.Position;
             
             try
             {
-                // OpenAsync is not awaited, so the catch only sees exceptions thrown before its
-                // task is returned; later failures are not reported here.
-                Xamarin.Essentials.Map.OpenAsync(new Xamarin.Essentials.Location(position.Latitude, position.Longitude), new Xamarin.Essentials.MapLaunchOptions());
+                // The info window is hidden before the map task is awaited, while the platform
+                // still reads the event arguments; a later failure still reaches the catch.
+                var openMap = Xamarin.Essentials.Map.OpenAsync(new Xamarin.Essentials.Location(position.Latitude, position.Longitude), new Xamarin.Essentials.MapLaunchOptions());
 
                 e.HideInfoWindow = true;
 
                 AdjustRegion(position);
+
+                await openMap;
             }
             catch (Exception ex)
             {
-                _errorHandler.HandleException(ex, _rm.GetString("ErrorStartNavigationUnspecific"));
+                await _errorHandler.HandleException(ex, _rm.GetString("ErrorStartNavigationUnspecific"));
             }
         }
     }

@@ -13,7 +13,7 @@ namespace BelriNex.Views.Elements {
         /// No default, so the text starts as null. The XAML binds this label's visibility through
         /// IsNotEmptyConverter, and Subtitle and SubtitleThin are bound the same way.
         /// </summary>
-        public static readonly BindableProperty TitleProperty = BindableProperty.Create("Title", typeof(string), typeof(Card));
+        public static readonly BindableProperty TitleProperty = BindableProperty.Create("Title", typeof(string), typeof(TimeSlotChip));
         
         public string Title {
             get {
@@ -28,7 +28,7 @@ namespace BelriNex.Views.Elements {
         /// The default is a font key that the XAML passes through FontConverter. It is not used
         /// directly as a font name.
         /// </summary>
-        public static readonly BindableProperty TitleFontFamilyProperty = BindableProperty.Create("TitleFontFamily", typeof(string), typeof(Card), "SansSerifMedium");
+        public static readonly BindableProperty TitleFontFamilyProperty = BindableProperty.Create("TitleFontFamily", typeof(string), typeof(TimeSlotChip), "SansSerifMedium");
         
         public string TitleFontFamily {
             get {
@@ -39,7 +39,7 @@ namespace BelriNex.Views.Elements {
             }
         }
         
-        public static readonly BindableProperty SubtitleProperty = BindableProperty.Create("Subtitle", typeof(string), typeof(Card));
+        public static readonly BindableProperty SubtitleProperty = BindableProperty.Create("Subtitle", typeof(string), typeof(TimeSlotChip));
         
         public string Subtitle {
             get {
@@ -53,7 +53,7 @@ namespace BelriNex.Views.Elements {
         /// <summary>
         /// Defaults to "SansSerif". Title and SubtitleThin default to "SansSerifMedium".
         /// </summary>
-        public static readonly BindableProperty SubtitleFontFamilyProperty = BindableProperty.Create("SubtitleFontFamily", typeof(string), typeof(Card), "SansSerif");
+        public static readonly BindableProperty SubtitleFontFamilyProperty = BindableProperty.Create("SubtitleFontFamily", typeof(string), typeof(TimeSlotChip), "SansSerif");
         
         public string SubtitleFontFamily {
             get {
@@ -64,7 +64,7 @@ namespace BelriNex.Views.Elements {
             }
         }
         
-        public static readonly BindableProperty SubtitleThinProperty = BindableProperty.Create("SubtitleThin", typeof(string), typeof(Card));
+        public static readonly BindableProperty SubtitleThinProperty = BindableProperty.Create("SubtitleThin", typeof(string), typeof(TimeSlotChip));
         
         public string SubtitleThin {
             get {
@@ -75,7 +75,7 @@ namespace BelriNex.Views.Elements {
             }
         }
         
-        public static readonly BindableProperty SubtitleThinFontFamilyProperty = BindableProperty.Create("SubtitleThinFontFamily", typeof(string), typeof(Card), "SansSerifMedium");
+        public static readonly BindableProperty SubtitleThinFontFamilyProperty = BindableProperty.Create("SubtitleThinFontFamily", typeof(string), typeof(TimeSlotChip), "SansSerifMedium");
         
         public string SubtitleThinFontFamily {
             get {

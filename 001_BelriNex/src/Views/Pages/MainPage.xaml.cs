@@ -108,7 +108,7 @@ namespace BelriNex.Views.Pages
 					var dialogHandler = new NavigationPageClearBackground(_dialogIsErrorReportSendingAllowed);
 					// AutoReset with initial false, so the wait only ends once the dialog has
 					// disappeared.
-					var waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
+					using var waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
 					dialogHandler.Disappearing += (sender2, e2) => waitHandle.Set();
 					await Navigation.PushModalAsync(dialogHandler);
 					// Waits on a pool thread rather than the UI thread, so the modal dialog stays
@@ -214,6 +214,7 @@ namespace BelriNex.Views.Pages
 				if (hideLoading)
 					_dialogs.HideLoading();
 				await _errorHandler.HandleException(ex, _rm.GetString("ErrorLoadDataUnspecific"));
+				return false;
 			}
 
 			// Observers are notified only after a load that did not return early.

@@ -98,6 +98,10 @@ namespace BelriNex.Views.Pages
 
         private async void SaveButton_OnClicked(Object sender, EventArgs e)
         {
+            // With no visit there is nothing to save.
+            if (_visit == null)
+                return;
+
             _dialogs.ShowLoading("", Acr.UserDialogs.MaskType.Black);
 
             // The success message is built before the save, with the placeholder filled by
