@@ -18,8 +18,8 @@ namespace BelriNex.Droid.PlatformImplementations
             // call, so they are already held when the process-wide Java default handler runs.
             ExceptionHandler.AddException(ex);
 #pragma warning disable 618
-            // The handler receives the current thread and the exception cast to a Java throwable.
-            Thread.DefaultUncaughtExceptionHandler.UncaughtException(Thread.CurrentThread(), (Java.Lang.Throwable)ex);
+            // The handler receives the current thread and the exception.
+            Thread.DefaultUncaughtExceptionHandler.UncaughtException(Thread.CurrentThread(), ex);
 #pragma warning restore 618
         }
 
@@ -28,7 +28,7 @@ namespace BelriNex.Droid.PlatformImplementations
             ExceptionHandler.AddException(ex);
             ExceptionHandler.AddCrashCallback(callback);
 #pragma warning disable 618
-            Thread.DefaultUncaughtExceptionHandler.UncaughtException(Thread.CurrentThread(), (Java.Lang.Throwable)ex);
+            Thread.DefaultUncaughtExceptionHandler.UncaughtException(Thread.CurrentThread(), ex);
 #pragma warning restore 618
         }
 

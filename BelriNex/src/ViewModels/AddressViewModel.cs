@@ -92,7 +92,7 @@ namespace BelriNex.ViewModels
         /// must exist and hold a "FontSizeDefault" entry of OnPlatform&lt;double&gt;, or
         /// construction throws.
         /// </summary>
-        private double _fontSize = (double)(OnPlatform<double>)Application.Current.Resources["FontSizeDefault"];
+        private double _fontSize = (OnPlatform<double>)Application.Current.Resources["FontSizeDefault"];
 
         public double FontSize
         {

@@ -64,14 +64,14 @@ namespace BelriNex.Services.Notifications
 
         public void NotifyObserversReloadData()
         {
-            foreach (object observer in ((Hashtable) _eventObserverContainer.Clone()).Keys)
-                ((IEventObserver) observer).EventTriggered(new ReloadDataEvent());
+            foreach (IEventObserver observer in ((Hashtable) _eventObserverContainer.Clone()).Keys)
+                observer.EventTriggered(new ReloadDataEvent());
         }
 
         public void NotifyObserversReloadDataFinished()
         {
-            foreach (object observer in ((Hashtable) _eventObserverContainer.Clone()).Keys)
-                ((IEventObserver) observer).EventTriggered(new ReloadDataFinishedEvent());
+            foreach (IEventObserver observer in ((Hashtable) _eventObserverContainer.Clone()).Keys)
+                observer.EventTriggered(new ReloadDataFinishedEvent());
         }
 
         public void NotifyObserversDisplayErrorMessage(string displayMessage)
@@ -88,8 +88,8 @@ namespace BelriNex.Services.Notifications
 
         public void NotifyObserversStartLogout()
         {
-            foreach (object observer in ((Hashtable) _eventObserverContainer.Clone()).Keys)
-                ((IEventObserver) observer).EventTriggered(new StartLogoutEvent());
+            foreach (IEventObserver observer in ((Hashtable) _eventObserverContainer.Clone()).Keys)
+                observer.EventTriggered(new StartLogoutEvent());
         }
 
         public void NotifyObserversDisplaySnackbarMessage(string message)
@@ -100,14 +100,14 @@ namespace BelriNex.Services.Notifications
 
         public void NotifyObserversNavigateToLogsPage()
         {
-            foreach (object observer in ((Hashtable)_eventObserverContainer.Clone()).Keys)
-                ((IEventObserver)observer).EventTriggered(new NavigateToLogsPageEvent());
+            foreach (IEventObserver observer in ((Hashtable) _eventObserverContainer.Clone()).Keys)
+                observer.EventTriggered(new NavigateToLogsPageEvent());
         }
 
         public void NotifyObserversNavigateToPrivacyPage()
         {
-            foreach (object observer in ((Hashtable)_eventObserverContainer.Clone()).Keys)
-                ((IEventObserver)observer).EventTriggered(new NavigateToPrivacyPageEvent());
+            foreach (IEventObserver observer in ((Hashtable) _eventObserverContainer.Clone()).Keys)
+                observer.EventTriggered(new NavigateToPrivacyPageEvent());
         }
     }
 }

@@ -32,7 +32,7 @@ namespace BelriNex.Views.Elements
             {
                 // A null address leaves the previous one on AddressContainer, but the enclosing
                 // FlexLayout is then hidden by its visibility binding.
-                if (((PersonViewModel) BindingContext) == null ||
+                if (BindingContext == null ||
                     ((PersonViewModel) BindingContext).Address == null)
                 {
                     return;

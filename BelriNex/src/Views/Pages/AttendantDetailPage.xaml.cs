@@ -41,18 +41,17 @@ namespace BelriNex.Views.Pages
 		private void SetBindingContext()
 		{
 			SetBaseBindingContext();
-			// The container gets the same view model, viewed through its PersonViewModel type.
-			PersonContainer.BindingContext = (global::BelriNex.ViewModels.PersonViewModel)BindingContext;
+			PersonContainer.BindingContext = BindingContext;
 		}
 
 		private void MessageButton_OnClicked(object sender, System.EventArgs e)
 		{
-			SendMessage(((global::BelriNex.ViewModels.AttendantViewModel)BindingContext).PhoneNumber);
+			SendMessage(BindingContext.PhoneNumber);
 		}
 
 		private void CallButton_OnClicked(object sender, System.EventArgs e)
 		{
-			Call(((global::BelriNex.ViewModels.AttendantViewModel)BindingContext).PhoneNumber);
+			Call(BindingContext.PhoneNumber);
 		}
 	}
 }

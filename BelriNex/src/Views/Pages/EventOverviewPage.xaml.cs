@@ -54,7 +54,7 @@ namespace BelriNex.Views.Pages
 				// colour and no separator.
 				if (i == 0)
 				{
-					evt.BackgroundColor = (System.Drawing.Color)(Color) Application.Current.Resources["ColorLightWhite"];
+					evt.BackgroundColor = (Color) Application.Current.Resources["ColorLightWhite"];
 					evt.IsSeparatorVisible = false;
 				}
 				else if (i == ((EventOverviewViewModel) BindingContext).Events.Count - 1)
