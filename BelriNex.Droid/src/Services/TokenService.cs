@@ -13,8 +13,7 @@ namespace BelriNex.Droid.Services
             // Awaits the Firebase task as a .NET task; any failure there surfaces as an exception
             // from this call.
             var result = await FirebaseInstanceId.Instance.GetInstanceId().AsAsync<IInstanceIdResult>();
-            string token = result.Token;
-            return token;
+            return result.Token;
         }
     }
 }

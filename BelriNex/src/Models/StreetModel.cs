@@ -97,8 +97,7 @@ namespace BelriNex.Models
                 else if (AssignmentType == AssignmentType.OnlyVisits)
                 {
                     // Add translation depending wherther or not there are blessing wishes
-                    var chippyChips = HasBlessingWishes ? rm.GetString("AssignmentTypeOnlyVisitsBlessingWishes") : rm.GetString("AssignmentTypeOnlyVisits");
-                    chips.Add(chippyChips);
+                    chips.Add(HasBlessingWishes ? rm.GetString("AssignmentTypeOnlyVisitsBlessingWishes") : rm.GetString("AssignmentTypeOnlyVisits"));
                 }
                 else if (AssignmentType == AssignmentType.Partial)
                 {

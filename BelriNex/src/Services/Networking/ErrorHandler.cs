@@ -76,7 +76,7 @@ namespace BelriNex.Services.Networking
         {
             if (await _permission.IsErrorReportSendingAllowed())
             {
-                var eventId = _ravenClient.Capture(new SentryEvent(exception));
+                _ravenClient.Capture(new SentryEvent(exception));
             }
 
             // Null or whitespace messages are not shown, so the one-argument overload only

@@ -91,9 +91,7 @@ namespace BelriNex.Services.Networking
             }
 
             var json = JsonConvert.SerializeObject(payload);
-            var content = new StringContent(json, Encoding.UTF8, "application/json");
-
-            return content;
+            return new StringContent(json, Encoding.UTF8, "application/json");
         }
 
         /// <summary>

@@ -78,9 +78,9 @@ namespace BelriNex.Services.Notifications
 
             // Token mit Server abgleichen
             var devicePlatformIdentifier = GetPushNotificationPlatformIdentifier();
-            var deviceTokenInternal = await GetDeviceToken();
+            var deviceToken = await GetDeviceToken();
             // Uploads on every call while a token is stored.
-            await UploadToken(devicePlatformIdentifier, deviceTokenInternal);
+            await UploadToken(devicePlatformIdentifier, deviceToken);
         }
 
         public async Task RemovePushToken()
@@ -112,8 +112,7 @@ namespace BelriNex.Services.Notifications
 
             if (string.IsNullOrWhiteSpace(deviceToken))
             {
-                // Uses the storage key as the parameter name in the exception.
-                throw new ArgumentNullException(DeviceTokenStorageKey);
+                throw new ArgumentNullException(nameof(deviceToken));
             }
 
             var tokenModel = new PushTokenModel
@@ -142,7 +141,7 @@ namespace BelriNex.Services.Notifications
             // Blank tokens are rejected, so a stored token is always non-blank.
             if (string.IsNullOrWhiteSpace(deviceToken))
             {
-                throw new ArgumentNullException(DeviceTokenStorageKey);
+                throw new ArgumentNullException(nameof(deviceToken));
             }
 
             _appLogger.WriteLog("Geräte-Token wird gespeichert.");

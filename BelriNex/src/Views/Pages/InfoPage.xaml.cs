@@ -12,7 +12,6 @@ using BelriNex.Utils;
 using BelriNex.ViewModels;
 using BelriNex.Views.Elements;
 using Xamarin.Forms;
-using Xamarin.Forms.Maps;
 using Xamarin.Forms.Xaml;
 
 namespace BelriNex.Views.Pages
@@ -269,9 +268,6 @@ namespace BelriNex.Views.Pages
         private void ShowMapButton_OnClicked(object sender, EventArgs e)
         {
             InfoViewModel viewModel = (InfoViewModel) BindingContext;
-            // Assumes the map container always holds a Map; any other content makes this cast
-            // throw.
-            Map map = (Map) MapContainer.Content;
 
             // The map is drawn only when it is about to be shown, so hiding it never redraws; each
             // show draws again.

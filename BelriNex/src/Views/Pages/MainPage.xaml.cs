@@ -233,14 +233,9 @@ namespace BelriNex.Views.Pages
 
 		private void ClearData()
 		{
-			var hp = (HomePage)HomeTab.CurrentPage;
-			hp.NotifyAppModelChanged(_appModel);
-
-			var vp = (VisitPage)VisitTab.CurrentPage;
-			vp.NotifyAppModelChanged(_appModel);
-
-			var ip = (InfoPage)InfoTab.CurrentPage;
-			ip.NotifyAppModelChanged(_appModel);
+			((HomePage)HomeTab.CurrentPage).NotifyAppModelChanged(_appModel);
+			((VisitPage)VisitTab.CurrentPage).NotifyAppModelChanged(_appModel);
+			((InfoPage)InfoTab.CurrentPage).NotifyAppModelChanged(_appModel);
 		}
 
 		protected override async void OnCurrentPageChanged()

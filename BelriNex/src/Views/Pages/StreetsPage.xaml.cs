@@ -225,8 +225,7 @@ namespace BelriNex.Views.Pages
 				return;
 			}
 
-			var vm = _mapper.Map<GroupModel, StreetsViewModel>(_group);
-			BindingContext = vm;
+			BindingContext = _mapper.Map<GroupModel, StreetsViewModel>(_group);
 		}
 
 		private async void HeaderCard_OnInfoButtonClicked(object sender, System.EventArgs e)
