@@ -38,14 +38,14 @@ namespace BelriNex.Services.Authentication
             // An absent key (an error response, or the end-session callback) reads as empty, so
             // OidcClient reports the missing code as an error result.
             var properties = result?.Properties ?? new Dictionary<string, string>();
-            properties.TryGetValue("code", out var _code);
-            properties.TryGetValue("scope", out var _scope);
-            properties.TryGetValue("state", out var _state);
-            properties.TryGetValue("session_state", out var session_state);
+            properties.TryGetValue("code", out var code);
+            properties.TryGetValue("scope", out var scope);
+            properties.TryGetValue("state", out var state);
+            properties.TryGetValue("session_state", out var sessionState);
 
             // Rebuilds a redirect URL with the values in the fragment so OidcClient can parse the
             // response as if from a browser.
-            return $"{redirectUri}#code={_code}&scope={_scope}&state={_state}&session_state={session_state}";
+            return $"{redirectUri}#code={code}&scope={scope}&state={state}&session_state={sessionState}";
         }
     }
 }

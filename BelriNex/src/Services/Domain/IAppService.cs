@@ -14,7 +14,7 @@ namespace BelriNex.Services.Domain
 
 		Task SetLocation(GeocoordinateModel geocoordinate);
 
-		Task SetCurrentGroup(GroupModel @group);
+		Task SetCurrentGroup(GroupModel group);
 
 		/// <summary>
 		/// Overload for callers holding only the group's id.

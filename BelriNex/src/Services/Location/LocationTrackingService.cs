@@ -155,7 +155,7 @@ namespace BelriNex.Services.Location
 
             // At most one update every 300 seconds or 50 meters, with heading, kept running in the
             // background without automatic pausing.
-            var isListen= await _geolocation.StartListeningAsync(TimeSpan.FromSeconds(300), 50, true, new ListenerSettings
+            var isListening = await _geolocation.StartListeningAsync(TimeSpan.FromSeconds(300), 50, true, new ListenerSettings
             {
                 ActivityType = ActivityType.Other,
                 AllowBackgroundUpdates = true,
@@ -163,7 +163,7 @@ namespace BelriNex.Services.Location
                 
             });
             // The end time is written only when listening actually started.
-            if(isListen)
+            if(isListening)
             {
                 _appLogger.WriteLog("Standortermittlung wird gestartet.");
                 NotifyCurrentTrackingState();

@@ -85,11 +85,11 @@ namespace BelriNex.Views.Pages
         {
             // CommandParameter comes from the XAML as the string "true" or "false"; bool.Parse
             // throws on anything else, so both buttons must keep one of those two values.
-            var type = bool.Parse((string)((Button)sender).CommandParameter);
+            var positiveButtonClicked = bool.Parse((string)((Button)sender).CommandParameter);
 
             ButtonClickedEvent?.Invoke(sender, new DialogEventArgs
             {
-                PositiveButtonClicked = type
+                PositiveButtonClicked = positiveButtonClicked
             });
 
             CloseDialog();

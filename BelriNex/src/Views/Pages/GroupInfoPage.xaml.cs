@@ -80,8 +80,8 @@ namespace BelriNex.Views.Pages
 			SetEmptyAttendantItem();
 			SetEmptyCarolerItem();
 
-			SetCardSeparatorVisible(((GroupInfoViewModel)BindingContext).Attendants);
-			SetCardSeparatorVisible(((GroupInfoViewModel)BindingContext).Carolers);
+			SetLastCellSeparatorInvisible(((GroupInfoViewModel)BindingContext).Attendants);
+			SetLastCellSeparatorInvisible(((GroupInfoViewModel)BindingContext).Carolers);
 		}
 
 		private void SetEmptyAttendantItem()
@@ -128,7 +128,7 @@ namespace BelriNex.Views.Pages
 				};
 		}
 
-		private void SetCardSeparatorVisible(List<PersonCellViewModel> model)
+		private void SetLastCellSeparatorInvisible(List<PersonCellViewModel> model)
 		{
 			// Only the last entry hides its separator; for three people, index 2 gets
 			// IsSeparatorVisible false and the others keep their value.

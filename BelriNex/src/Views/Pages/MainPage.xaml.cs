@@ -105,12 +105,12 @@ namespace BelriNex.Views.Pages
 				// authentication event waits here until a choice is stored.
 				if (!isErrorReportSendingAllowedSet) {
 					_appLogger.WriteLog("Es konte nicht festgestellt werden, ob Fehlerberichte versendet werden dürfen.");
-					var dialogHandler = new NavigationPageClearBackground(_dialogIsErrorReportSendingAllowed);
+					var dialogPage = new NavigationPageClearBackground(_dialogIsErrorReportSendingAllowed);
 					// AutoReset with initial false, so the wait only ends once the dialog has
 					// disappeared.
 					using var waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
-					dialogHandler.Disappearing += (sender2, e2) => waitHandle.Set();
-					await Navigation.PushModalAsync(dialogHandler);
+					dialogPage.Disappearing += (sender2, e2) => waitHandle.Set();
+					await Navigation.PushModalAsync(dialogPage);
 					// Waits on a pool thread rather than the UI thread, so the modal dialog stays
 					// responsive while the handler is held until it disappears.
 					await Task.Run(() => waitHandle.WaitOne());
