@@ -303,7 +303,7 @@ namespace BelriNex
                 src => (Color)Application.Current.Resources["ColorDarkCreme"]))
             .ForMember(dest => dest.TitleColor,
             opt => opt.MapFrom(
-                src => src.State == 0 ?
+                src => src.State == VisitState.None ?
                 (Color)Application.Current.Resources["ColorWhite"] :
                 (Color)Application.Current.Resources["ColorWhiteOpaque"]))
             .ForMember(dest => dest.ButtonColor,
@@ -311,7 +311,7 @@ namespace BelriNex
                 src => (Color)Application.Current.Resources["ColorWhite"]))
             .ForMember(dest => dest.ChipTextColor,
             opt => opt.MapFrom(
-                src => src.State == 0 ?
+                src => src.State == VisitState.None ?
                 (Color)Application.Current.Resources["ColorBlack"] :
                 (Color)Application.Current.Resources["ColorBlackOpaque"]))
             .ForPath(dest => dest.Icon.IconColor,

@@ -228,7 +228,7 @@ namespace BelriNex.Services.Authentication
 
             if (!user.AccessTokenExpired)
             {
-                _logger.LogInformation($"AccessToken is still valid. Re-using it.");
+                _logger.LogInformation("AccessToken is still valid. Re-using it.");
                 return true;
             }
 

@@ -61,8 +61,8 @@ namespace BelriNex.Services.Domain
                 {
                     Id = "E1",
                     Title = "Kennenlerntreffen",
-                    Start = new DateTimeOffset(2019, 12, 20, 15, 0, 0, new TimeSpan(0L)),
-                    End = new DateTimeOffset(2019, 12, 20, 16, 0, 0, new TimeSpan(0L)),
+                    Start = new DateTimeOffset(2019, 12, 20, 15, 0, 0, TimeSpan.Zero),
+                    End = new DateTimeOffset(2019, 12, 20, 16, 0, 0, TimeSpan.Zero),
                     Location = "Pfarrheim St. Elisabeth"
                 },
                 Events = new[]
@@ -71,24 +71,24 @@ namespace BelriNex.Services.Domain
                     {
                         Id = "E1",
                         Title = "Kennenlerntreffen",
-                        Start = new DateTimeOffset(2019, 12, 20, 15, 0, 0, new TimeSpan(0L)),
-                        End = new DateTimeOffset(2019, 12, 20, 16, 0, 0, new TimeSpan(0L)),
+                        Start = new DateTimeOffset(2019, 12, 20, 15, 0, 0, TimeSpan.Zero),
+                        End = new DateTimeOffset(2019, 12, 20, 16, 0, 0, TimeSpan.Zero),
                         Location = "Pfarrheim St. Elisabeth"
                     },
                     new EventModel()
                     {
                         Id = "E2",
                         Title = "Kronen basteln",
-                        Start = new DateTimeOffset(2019, 12, 21, 15, 0, 0, new TimeSpan(0L)),
-                        End = new DateTimeOffset(2019, 12, 21, 18, 0, 0, new TimeSpan(0L)),
+                        Start = new DateTimeOffset(2019, 12, 21, 15, 0, 0, TimeSpan.Zero),
+                        End = new DateTimeOffset(2019, 12, 21, 18, 0, 0, TimeSpan.Zero),
                         Description = "Bitte vergesst nicht eure eigenen Scheren mitzubringen. Da haben wir jedes Jahr Engpässe..."
                     },
                     new EventModel()
                     {
                         Id = "E3",
                         Title = "Film gucken",
-                        Start = new DateTimeOffset(2020, 1, 6, 9, 0, 0, new TimeSpan(0L)),
-                        End = new DateTimeOffset(2020, 1, 6, 13, 0, 0, new TimeSpan(0L)),
+                        Start = new DateTimeOffset(2020, 1, 6, 9, 0, 0, TimeSpan.Zero),
+                        End = new DateTimeOffset(2020, 1, 6, 13, 0, 0, TimeSpan.Zero),
                         Location = "Kino Zentrum",
                         Description = "3D Brillen nicht vergessen!!!"
                     }
@@ -101,8 +101,8 @@ namespace BelriNex.Services.Domain
                         // 13:00 UTC.
                         TimeSlot = new TimeSlotModel()
                         {
-                            Start = new DateTimeOffset(2020, 1, 6, 9, 0, 0, new TimeSpan(0L)),
-                            End = new DateTimeOffset(2020, 1, 6, 13, 0, 0, new TimeSpan(0L))
+                            Start = new DateTimeOffset(2020, 1, 6, 9, 0, 0, TimeSpan.Zero),
+                            End = new DateTimeOffset(2020, 1, 6, 13, 0, 0, TimeSpan.Zero)
                         },
                         Streets = new[]
                         {
@@ -116,8 +116,8 @@ namespace BelriNex.Services.Domain
                                 State = StreetState.None,
                                 TimeSlot = new TimeSlotModel()
                                 {
-                                    Start = new DateTimeOffset(2020, 1, 6, 9, 0, 0, new TimeSpan(0L)),
-                                    End = new DateTimeOffset(2020, 1, 6, 13, 0, 0, new TimeSpan(0L))
+                                    Start = new DateTimeOffset(2020, 1, 6, 9, 0, 0, TimeSpan.Zero),
+                                    End = new DateTimeOffset(2020, 1, 6, 13, 0, 0, TimeSpan.Zero)
                                 },
                                 Visits = new[]
                                 {
@@ -130,8 +130,8 @@ namespace BelriNex.Services.Domain
                                         Surname = "Müller",
                                         HouseNumber = "5a",
                                         State = VisitState.None,
-                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 9, 0, 0, new TimeSpan(0L)),
-                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 10, 0, 0, new TimeSpan(0L)),
+                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 9, 0, 0, TimeSpan.Zero),
+                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 10, 0, 0, TimeSpan.Zero),
                                         PhoneNumber = "0151 123 45 67",
                                         Geocoordinate = new GeocoordinateModel()
                                         {
@@ -147,8 +147,8 @@ namespace BelriNex.Services.Domain
                                         Surname = "Meier",
                                         HouseNumber = "15",
                                         State = VisitState.None,
-                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 9, 0, 0, new TimeSpan(0L)),
-                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 10, 0, 0, new TimeSpan(0L)),
+                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 9, 0, 0, TimeSpan.Zero),
+                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 10, 0, 0, TimeSpan.Zero),
                                         PhoneNumber = "0151 123 45 67"
                                     },
                                     new VisitModel()
@@ -159,8 +159,8 @@ namespace BelriNex.Services.Domain
                                         Surname = "Künne",
                                         HouseNumber = "41",
                                         State = VisitState.NotMet,
-                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 10, 0, 0, new TimeSpan(0L)),
-                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 11, 0, 0, new TimeSpan(0L)),
+                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 10, 0, 0, TimeSpan.Zero),
+                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 11, 0, 0, TimeSpan.Zero),
                                         Geocoordinate = new GeocoordinateModel()
                                         {
                                             Latitude = 51.834825,
@@ -175,8 +175,8 @@ namespace BelriNex.Services.Domain
                                         Surname = "Franz",
                                         HouseNumber = "55",
                                         State = VisitState.Completed,
-                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 10, 0, 0, new TimeSpan(0L)),
-                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 11, 0, 0, new TimeSpan(0L))
+                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 10, 0, 0, TimeSpan.Zero),
+                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 11, 0, 0, TimeSpan.Zero)
                                     }
                                 },
                                 Note = "Bitte vergesst nicht die Seitenstraßen.",
@@ -207,8 +207,8 @@ namespace BelriNex.Services.Domain
                                 State = StreetState.InProgress,
                                 TimeSlot = new TimeSlotModel()
                                 {
-                                    Start = new DateTimeOffset(2020, 1, 6, 9, 0, 0, new TimeSpan(0L)),
-                                    End = new DateTimeOffset(2020, 1, 6, 13, 0, 0, new TimeSpan(0L))
+                                    Start = new DateTimeOffset(2020, 1, 6, 9, 0, 0, TimeSpan.Zero),
+                                    End = new DateTimeOffset(2020, 1, 6, 13, 0, 0, TimeSpan.Zero)
                                 },
                                 Visits = new[]
                                 {
@@ -221,8 +221,8 @@ namespace BelriNex.Services.Domain
                                         Surname = "Sack",
                                         HouseNumber = "1",
                                         State = VisitState.None,
-                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 9, 0, 0, new TimeSpan(0L)),
-                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 10, 0, 0, new TimeSpan(0L))
+                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 9, 0, 0, TimeSpan.Zero),
+                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 10, 0, 0, TimeSpan.Zero)
                                     },
                                     new VisitModel()
                                     {
@@ -231,8 +231,8 @@ namespace BelriNex.Services.Domain
                                         Surname = "Flasche",
                                         HouseNumber = "2",
                                         State = VisitState.None,
-                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 9, 0, 0, new TimeSpan(0L)),
-                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 10, 0, 0, new TimeSpan(0L))
+                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 9, 0, 0, TimeSpan.Zero),
+                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 10, 0, 0, TimeSpan.Zero)
                                     },
                                     new VisitModel()
                                     {
@@ -242,8 +242,8 @@ namespace BelriNex.Services.Domain
                                         Surname = "Pfau",
                                         HouseNumber = "3",
                                         State = VisitState.None,
-                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 9, 0, 0, new TimeSpan(0L)),
-                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 10, 0, 0, new TimeSpan(0L))
+                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 9, 0, 0, TimeSpan.Zero),
+                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 10, 0, 0, TimeSpan.Zero)
                                     },
                                     new VisitModel()
                                     {
@@ -252,8 +252,8 @@ namespace BelriNex.Services.Domain
                                         Surname = "Zwerg",
                                         HouseNumber = "4",
                                         State = VisitState.None,
-                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 9, 0, 0, new TimeSpan(0L)),
-                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 10, 0, 0, new TimeSpan(0L))
+                                        VisitPeriodStart = new DateTimeOffset(2020, 1, 6, 9, 0, 0, TimeSpan.Zero),
+                                        VisitPeriodEnd = new DateTimeOffset(2020, 1, 6, 10, 0, 0, TimeSpan.Zero)
                                     }
                                 },
                                 Geocoordinate = new GeocoordinateModel()
@@ -270,8 +270,8 @@ namespace BelriNex.Services.Domain
                                 State = StreetState.Completed,
                                 TimeSlot = new TimeSlotModel()
                                 {
-                                    Start = new DateTimeOffset(2020, 1, 6, 9, 0, 0, new TimeSpan(0L)),
-                                    End = new DateTimeOffset(2020, 1, 6, 13, 0, 0, new TimeSpan(0L))
+                                    Start = new DateTimeOffset(2020, 1, 6, 9, 0, 0, TimeSpan.Zero),
+                                    End = new DateTimeOffset(2020, 1, 6, 13, 0, 0, TimeSpan.Zero)
                                 }
                             }
                         },
@@ -281,8 +281,8 @@ namespace BelriNex.Services.Domain
                     {
                         TimeSlot = new TimeSlotModel()
                         {
-                            Start = new DateTimeOffset(2021, 1, 6, 10, 0, 0, new TimeSpan(0L)),
-                            End = new DateTimeOffset(2021, 1, 6, 11, 0, 0, new TimeSpan(0L))
+                            Start = new DateTimeOffset(2021, 1, 6, 10, 0, 0, TimeSpan.Zero),
+                            End = new DateTimeOffset(2021, 1, 6, 11, 0, 0, TimeSpan.Zero)
                         },
                         Streets = new[]
                         {
@@ -296,8 +296,8 @@ namespace BelriNex.Services.Domain
                                 State = StreetState.Completed,
                                 TimeSlot = new TimeSlotModel()
                                 {
-                                    Start = new DateTimeOffset(2021, 1, 6, 10, 0, 0, new TimeSpan(0L)),
-                                    End = new DateTimeOffset(2021, 1, 6, 11, 0, 0, new TimeSpan(0L))
+                                    Start = new DateTimeOffset(2021, 1, 6, 10, 0, 0, TimeSpan.Zero),
+                                    End = new DateTimeOffset(2021, 1, 6, 11, 0, 0, TimeSpan.Zero)
                                 }
                             }
                         },
@@ -331,8 +331,8 @@ namespace BelriNex.Services.Domain
                     {
                         TimeSlot = new TimeSlotModel()
                         {
-                            Start = new DateTimeOffset(2021, 1, 6, 15, 0, 0, new TimeSpan(0L)),
-                            End = new DateTimeOffset(2021, 1, 6, 18, 0, 0, new TimeSpan(0L))
+                            Start = new DateTimeOffset(2021, 1, 6, 15, 0, 0, TimeSpan.Zero),
+                            End = new DateTimeOffset(2021, 1, 6, 18, 0, 0, TimeSpan.Zero)
                         },
                         Streets = new[]
                         {
@@ -345,8 +345,8 @@ namespace BelriNex.Services.Domain
                                 State = StreetState.None,
                                 TimeSlot = new TimeSlotModel()
                                 {
-                                    Start = new DateTimeOffset(2021, 1, 6, 15, 0, 0, new TimeSpan(0L)),
-                                    End = new DateTimeOffset(2021, 1, 6, 18, 0, 0, new TimeSpan(0L))
+                                    Start = new DateTimeOffset(2021, 1, 6, 15, 0, 0, TimeSpan.Zero),
+                                    End = new DateTimeOffset(2021, 1, 6, 18, 0, 0, TimeSpan.Zero)
                                 },
                                 Title = "12-30"
                             }
@@ -362,8 +362,8 @@ namespace BelriNex.Services.Domain
                         // to streets by time.
                         TimeSlot = new TimeSlotModel()
                         {
-                            Start = new DateTimeOffset(2020, 1, 6, 9, 0, 0, new TimeSpan(0L)),
-                            End = new DateTimeOffset(2020, 1, 6, 13, 0, 0, new TimeSpan(0L))
+                            Start = new DateTimeOffset(2020, 1, 6, 9, 0, 0, TimeSpan.Zero),
+                            End = new DateTimeOffset(2020, 1, 6, 13, 0, 0, TimeSpan.Zero)
                         },
                         Carolers = new[]
                         {
@@ -434,8 +434,8 @@ namespace BelriNex.Services.Domain
                     {
                         TimeSlot = new TimeSlotModel()
                         {
-                            Start = new DateTimeOffset(2021, 1, 6, 15, 0, 0, new TimeSpan(0L)),
-                            End = new DateTimeOffset(2021, 1, 6, 18, 0, 0, new TimeSpan(0L))
+                            Start = new DateTimeOffset(2021, 1, 6, 15, 0, 0, TimeSpan.Zero),
+                            End = new DateTimeOffset(2021, 1, 6, 18, 0, 0, TimeSpan.Zero)
                         },
                         Carolers = new[]
                         {
@@ -515,8 +515,8 @@ namespace BelriNex.Services.Domain
                 {
                     Id = "E1",
                     Title = "Kennenlerntreffen",
-                    Start = new DateTimeOffset(2019, 12, 20, 15, 0, 0, new TimeSpan(0L)),
-                    End = new DateTimeOffset(2019, 12, 20, 16, 0, 0, new TimeSpan(0L)),
+                    Start = new DateTimeOffset(2019, 12, 20, 15, 0, 0, TimeSpan.Zero),
+                    End = new DateTimeOffset(2019, 12, 20, 16, 0, 0, TimeSpan.Zero),
                     Location = "Pfarrheim St. Elisabeth"
                 },
                 Events = new[]
@@ -526,16 +526,16 @@ namespace BelriNex.Services.Domain
                         // G2 reuses event IDs E1 and E2 from G1 with identical content.
                         Id = "E1",
                         Title = "Kennenlerntreffen",
-                        Start = new DateTimeOffset(2019, 12, 20, 15, 0, 0, new TimeSpan(0L)),
-                        End = new DateTimeOffset(2019, 12, 20, 16, 0, 0, new TimeSpan(0L)),
+                        Start = new DateTimeOffset(2019, 12, 20, 15, 0, 0, TimeSpan.Zero),
+                        End = new DateTimeOffset(2019, 12, 20, 16, 0, 0, TimeSpan.Zero),
                         Location = "Pfarrheim St. Elisabeth"
                     },
                     new EventModel()
                     {
                         Id = "E2",
                         Title = "Kronen basteln",
-                        Start = new DateTimeOffset(2019, 12, 21, 15, 0, 0, new TimeSpan(0L)),
-                        End = new DateTimeOffset(2019, 12, 21, 18, 0, 0, new TimeSpan(0L)),
+                        Start = new DateTimeOffset(2019, 12, 21, 15, 0, 0, TimeSpan.Zero),
+                        End = new DateTimeOffset(2019, 12, 21, 18, 0, 0, TimeSpan.Zero),
                         Description = "Bitte vergesst nicht eure eigenen Scheren mitzubringen. Da haben wir jedes Jahr Engpässe..."
                     }
                 },
@@ -546,8 +546,8 @@ namespace BelriNex.Services.Domain
                         // This slot equals G1's last period, so two groups share one time.
                         TimeSlot = new TimeSlotModel()
                         {
-                            Start = new DateTimeOffset(2021, 1, 6, 15, 0, 0, new TimeSpan(0L)),
-                            End = new DateTimeOffset(2021, 1, 6, 18, 0, 0, new TimeSpan(0L))
+                            Start = new DateTimeOffset(2021, 1, 6, 15, 0, 0, TimeSpan.Zero),
+                            End = new DateTimeOffset(2021, 1, 6, 18, 0, 0, TimeSpan.Zero)
                         },
                         Streets = new[]
                         {
@@ -559,8 +559,8 @@ namespace BelriNex.Services.Domain
                                 State = StreetState.None,
                                 TimeSlot = new TimeSlotModel()
                                 {
-                                    Start = new DateTimeOffset(2021, 1, 6, 15, 0, 0, new TimeSpan(0L)),
-                                    End = new DateTimeOffset(2021, 1, 6, 18, 0, 0, new TimeSpan(0L))
+                                    Start = new DateTimeOffset(2021, 1, 6, 15, 0, 0, TimeSpan.Zero),
+                                    End = new DateTimeOffset(2021, 1, 6, 18, 0, 0, TimeSpan.Zero)
                                 },
                                 Title = "12-30"
                             }
@@ -581,8 +581,8 @@ namespace BelriNex.Services.Domain
                         // G3's RecentEvent is a separate object equal to its only event.
                         Id = "E2",
                         Title = "Kronen basteln",
-                        Start = new DateTimeOffset(2019, 12, 21, 15, 0, 0, new TimeSpan(0L)),
-                        End = new DateTimeOffset(2019, 12, 21, 18, 0, 0, new TimeSpan(0L)),
+                        Start = new DateTimeOffset(2019, 12, 21, 15, 0, 0, TimeSpan.Zero),
+                        End = new DateTimeOffset(2019, 12, 21, 18, 0, 0, TimeSpan.Zero),
                         Description = "Bitte vergesst nicht eure eigenen Scheren mitzubringen. Da haben wir jedes Jahr Engpässe..."
                     }
                 },
@@ -590,8 +590,8 @@ namespace BelriNex.Services.Domain
                 {
                     Id = "E2",
                     Title = "Kronen basteln",
-                    Start = new DateTimeOffset(2019, 12, 21, 15, 0, 0, new TimeSpan(0L)),
-                    End = new DateTimeOffset(2019, 12, 21, 18, 0, 0, new TimeSpan(0L)),
+                    Start = new DateTimeOffset(2019, 12, 21, 15, 0, 0, TimeSpan.Zero),
+                    End = new DateTimeOffset(2019, 12, 21, 18, 0, 0, TimeSpan.Zero),
                     Description = "Bitte vergesst nicht eure eigenen Scheren mitzubringen. Da haben wir jedes Jahr Engpässe..."
                 },
                 StreetPeriods = new []

@@ -49,7 +49,7 @@ namespace BelriNex.Services.Domain
 
             if (response.IsErroneous)
             {
-                throw new HttpRequestException($"Error setting street in progress.", response);
+                throw new HttpRequestException("Error setting street in progress.", response);
             }
 
             // Success is signalled only by returning; every failure throws, so false is never
@@ -79,7 +79,7 @@ namespace BelriNex.Services.Domain
 
             if (response.IsErroneous)
             {
-                throw new HttpRequestException($"Error setting street completed.", response);
+                throw new HttpRequestException("Error setting street completed.", response);
             }
 
             return true;

@@ -42,13 +42,12 @@ namespace BelriNex.Services.Domain
 
             if (visitId == null)
             {
-                // The interpolated name is passed as the parameter name.
-                throw new ArgumentNullException($"{nameof(visitId)}");
+                throw new ArgumentNullException(nameof(visitId));
             }
 
             if (groupId == null)
             {
-                throw new ArgumentNullException($"{nameof(groupId)}");
+                throw new ArgumentNullException(nameof(groupId));
             }
 
             // Relative URL; the HTTP service is expected to resolve it against its base address.
@@ -74,12 +73,12 @@ namespace BelriNex.Services.Domain
 
             if (visitId == null)
             {
-                throw new ArgumentNullException($"{nameof(visitId)}");
+                throw new ArgumentNullException(nameof(visitId));
             }
 
             if (groupId == null)
             {
-                throw new ArgumentNullException($"{nameof(groupId)}");
+                throw new ArgumentNullException(nameof(groupId));
             }
 
             // Same flow as marking not met, with the complete action in the path.

@@ -54,7 +54,7 @@ namespace BelriNex.Services.Networking
                 // user message and the response attached.
                 default:
                     throw new HttpRequestException(
-                        $"Es ist beim laden der Daten ein Fehler aufgetreten. Bitte überprüfen Sie Ihre Internetverbindung oder versuchen Sie es später erneut. Sollten Sie weiterhin Probleme haben können Sie sich an den BelriNex Support (support@app-support.example) wenden.",
+                        "Es ist beim laden der Daten ein Fehler aufgetreten. Bitte überprüfen Sie Ihre Internetverbindung oder versuchen Sie es später erneut. Sollten Sie weiterhin Probleme haben können Sie sich an den BelriNex Support (support@app-support.example) wenden.",
                         response
                     );
             }
