@@ -12,10 +12,10 @@ namespace BelriNex.Models
         public CampaignCentreModel CampaignCentre { get; set; }
         public PersonModel ContactPerson { get; set; }
         public string InfoUrl { get; set; }
+        public int Year { get; set; }
         /// <summary>
         /// Periods map each assignment type name to its period.
         /// </summary>
-        public int Year { get; set; }
         // Key = AssignmentType of period, e.g. Main, Partial, OnlyVisits
         public IDictionary<string, PeriodModel> Periods { get; set; }
 

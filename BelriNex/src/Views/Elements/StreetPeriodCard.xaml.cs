@@ -32,7 +32,7 @@ namespace BelriNex.Views.Elements
             {
                 ParentId = ((BaseViewModel)BindingContext).Id,
                 Id = ((NavigationEventArgs)e).Id
-            }); ;
+            });
         }
     }
 }
