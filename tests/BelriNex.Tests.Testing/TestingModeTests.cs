@@ -11,7 +11,7 @@ namespace BelriNex.Tests.Testing
     public class TestingModeTests
     {
         /// <summary>
-        /// Job 24: App(true) on its mock services and sample data: home, streets, a street and a visit change, tracking.
+        /// App(true) on its mock services and sample data: home, streets, a street and a visit change, tracking.
         /// </summary>
         [Fact]
         public void TestingModeShowsHomeStreetsChangesAStreetAndAVisitAndTogglesTracking()

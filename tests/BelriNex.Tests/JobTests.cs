@@ -28,7 +28,7 @@ using Map = Xamarin.Forms.Maps.Map;
 
 namespace BelriNex.Tests
 {
-    /// <summary>One test a job of JOBS.md, each from the Home tab of the signed-in app, which it leaves that way.</summary>
+    /// <summary>One test a job of the app, each from the Home tab of the signed-in app, which it leaves that way.</summary>
     public class JobTests
     {
         public JobTests() => Reset();
@@ -40,7 +40,7 @@ namespace BelriNex.Tests
         private static JsonNode StoredModel => JsonNode.Parse(Stored("app_model"));
 
         [Fact]
-        public void Job01_Start()
+        public void Starting()
         {
             // The authentication check on first appearing asks for the consent first, then finds nobody signed in.
             Assert.StartsWith("DialogPage:", FirstStart[0]);
@@ -50,7 +50,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public async Task Job02_ErrorReportConsent()
+        public async Task ErrorReportConsent()
         {
             Assert.Contains("Fehlerbericht", FirstStart[0]);
             Assert.Equal("true", Stored("error_report_sending_allowed_storage"));
@@ -73,7 +73,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public async Task Job03_PrivacyFromConsentDialog()
+        public async Task PrivacyFromConsentDialog()
         {
             await Resolve<IPermissionService>().ClearErrorReportSendingAllowed();
             Logout();
@@ -88,7 +88,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public async Task Job04_SignIn()
+        public async Task SigningIn()
         {
             Logout();
             Assert.Equal("LoginPage:\n[Anmelden]", Screen);
@@ -120,7 +120,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job05_StaySignedIn()
+        public void StaySignedIn()
         {
             var user = JsonNode.Parse(Stored("user_storage"));
             string Expired(string refreshToken)
@@ -146,7 +146,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job06_LoadAndReload()
+        public void LoadAndReload()
         {
             Assert.Equal("Blaubären", (string)StoredModel["Groups"][0]["Name"]);
             Assert.Equal(HttpStatusCode.OK, Send(HttpMethod.Post, "v1/app/visit/V7/complete/group/G2").StatusCode);
@@ -164,7 +164,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job07_Home()
+        public void Home()
         {
             var data = Data();
             var period = DateTimeOffset.Parse((string)data["Groups"][0]["StreetPeriods"][0]["TimeSlot"]["Start"]).ToLocalTime();
@@ -181,7 +181,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job08_Events()
+        public void Events()
         {
             Tap("MoreButton");
             var screen = Screen;
@@ -197,7 +197,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job09_GroupsAsTabs()
+        public void GroupsAsTabs()
         {
             Tab(1);
             var groups = FormsHost.VisiblePages.OfType<VisitPage>().Single();
@@ -209,7 +209,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job10_StreetsOfAGroup()
+        public void StreetsOfAGroup()
         {
             Tab(1);
             var cards = All().OfType<StreetPeriodCard>().Select(c => (c.AutomationId, ((StreetPeriodCardViewModel)c.BindingContext).BackgroundColor)).ToList();
@@ -221,7 +221,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job11_StreetState()
+        public void StreetState()
         {
             Tab(1);
             Tap("S5");
@@ -251,7 +251,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job12_VisitOutcome()
+        public void VisitOutcome()
         {
             void Save(bool met)
             {
@@ -298,7 +298,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job13_Maps()
+        public void Maps()
         {
             Tab(1);
             Tap("S1");
@@ -321,7 +321,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job14_GroupMembers()
+        public void GroupMembers()
         {
             Tap("InfoButton");
             var slots = FormsHost.VisiblePages.OfType<GroupInfoTimeSlotPage>().Single();
@@ -340,7 +340,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public async Task Job15_CallAndMessage()
+        public async Task CallAndMessage()
         {
             var mark = Out.Mark;
             Tap("InfoButton");
@@ -365,7 +365,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job16_InfoTab()
+        public void InfoTab()
         {
             Tab(2);
             Assert.StartsWith("InfoPage: Info\nAnsprechpartner\nPeter Priester\nSumpfweg 12a\n99999 Cloudcity\n[Nachricht]\n[Anrufen]\n"
@@ -380,7 +380,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public async Task Job17_LocationSharing()
+        public async Task LocationSharing()
         {
             var positions = Path.Combine(Storage, "positions.txt");
             File.WriteAllLines(positions, new[] { "51.5 7.25", "51.6 7.5", "51.7 7.75", "51.8 8" });
@@ -416,7 +416,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job18_PushNotifications()
+        public void PushNotifications()
         {
             var token = (string)JsonNode.Parse(Stored("deviceToken"));
             var device = JsonNode.Parse(File.ReadAllText(Path.Combine(Storage, "com.google.firebase.iid.json")));
@@ -434,7 +434,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job19_Logout()
+        public void LoggingOut()
         {
             var mark = Out.Mark;
             Logout();
@@ -455,7 +455,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public async Task Job20_NotAuthorized()
+        public async Task NotAuthorized()
         {
             Logout();
             Settings.User = "guest";
@@ -488,7 +488,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job21_LegalPages()
+        public void LegalPages()
         {
             Tab(1);
             foreach (var (item, path) in new[] { ("Nutzungsbedingungen", "tos"), ("Datenschutz", "privacy"), ("Impressum", "imprint") })
@@ -501,7 +501,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job22_LogsPage()
+        public void LogsPage()
         {
             var title = FormsHost.Find(e => e is TitleViewHome);
             for (var i = 0; i < 5; i++)
@@ -512,7 +512,7 @@ namespace BelriNex.Tests
         }
 
         [Fact]
-        public void Job23_ErrorsAndWarnings()
+        public void ErrorsAndWarnings()
         {
             Tab(2);
             var events = Resolve<IEventService>();
@@ -529,10 +529,12 @@ namespace BelriNex.Tests
             FormsHost.Run(() => events.NotifyObserversDisplaySnackbarMessage("Auch auf der Übersicht."));
             FormsHost.WaitIdle();
             Assert.Equal("Auch auf der Übersicht.", Snackbar);
+            // The bar hides itself after four seconds; the Home tab is left as it was found.
+            Assert.True(Until(() => Snackbar == null));
         }
 
         [Fact]
-        public void Job25_AndroidButtons()
+        public void AndroidButtons()
         {
             var renderer = (ButtonRenderer)Platform.CreateRendererWithContext(new Button { Text = "Anmelden" }, Android.App.Application.Context);
             Assert.Equal("Anmelden", renderer.Control.Text);
